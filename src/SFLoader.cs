@@ -1,0 +1,608 @@
+using UnityEngine;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+
+public class SFloader : MonoBehaviour
+{
+	private bool register;
+	private int myTimer;
+	private float cn;
+	public AudioClip startSound;
+	public AudioClip blip;
+	private float myProgress;
+	private bool patched;
+	private bool downloaded;
+	private bool loaderDownloaded;
+	private string availableVersion = string.Empty;
+	private string availableLoaderVersion = string.Empty;
+	private string installedVersion = string.Empty;
+	private string installedLoaderVersion = string.Empty;
+	private bool mySuccess;
+	private bool updating;
+	private bool loaderUpdating;
+	private string currentFilename = string.Empty;
+	private float timeBegun;
+	private float downloadStarted;
+	private float elapedTime;
+	private float remainingTime;
+	private float timePerPercent;
+	private string internalVersion = "0.1";
+	private bool newLoader;
+	private bool showTime;
+	private void Start()
+	{
+		myTimer = -30;
+		WWW w = new WWW("http://www.updates.example/stellarfactions/version.txt");
+		currentFilename = "version_data";
+		StartCoroutine(GetVersionFunc(w));
+		ReadInstalledVersion();
+		ReadInstalledLoaderVersion();
+		WWW w3 = new WWW("http://www.updates.example/stellarfactions/availableLoaderVersion.txt");
+		currentFilename = "version_data";
+		StartCoroutine(GetLoaderVersionFunc(w3));
+	}
+
+	private void Update()
+	{
+		showTime = false;
+		if (downloadStarted > 0f)
+		{
+			showTime = true;
+		}
+	}
+
+	private void OnGUI()
+	{
+		if (availableVersion == string.Empty || installedVersion == string.Empty || availableLoaderVersion == string.Empty || installedLoaderVersion == string.Empty)
+		{
+			return;
+		}
+		GUI.skin = null;
+		GUIStyle gUIStyle = new GUIStyle(GUI.skin.button)
+		{
+			fontSize = 14
+		};
+		gUIStyle.normal.textColor = Color.red;
+		gUIStyle.alignment = TextAnchor.MiddleCenter;
+		GUIStyle gUIStyle2 = new GUIStyle
+		{
+			fontSize = 22
+		};
+		gUIStyle2.normal.textColor = Color.red;
+		gUIStyle2.alignment = TextAnchor.MiddleCenter;
+		gUIStyle2.wordWrap = true;
+		GUIStyle gUIStyle3 = new GUIStyle
+		{
+			fontSize = 12
+		};
+		gUIStyle3.normal.textColor = Color.red;
+		gUIStyle3.alignment = TextAnchor.MiddleCenter;
+		gUIStyle3.wordWrap = true;
+		GUIStyle gUIStyle4 = new GUIStyle
+		{
+			fontSize = 16
+		};
+		gUIStyle4.normal.textColor = Color.red;
+		gUIStyle4.alignment = TextAnchor.MiddleLeft;
+		gUIStyle4.wordWrap = true;
+		GUIStyle gUIStyle5 = new GUIStyle(GUI.skin.label)
+		{
+			fontSize = 8
+		};
+		gUIStyle5.normal.textColor = Color.red;
+		gUIStyle5.alignment = TextAnchor.UpperLeft;
+		gUIStyle5.wordWrap = false;
+		if (myTimer < 0)
+		{
+			myTimer++;
+			return;
+		}
+		myTimer++;
+		if (myTimer < 3000)
+		{
+			cn = (float)(1.0 - (double)myTimer * 0.00035);
+		}
+		if ((patched && mySuccess) || loaderDownloaded)
+		{
+			if (mySuccess)
+			{
+				installedVersion = availableVersion;
+			}
+			timePerPercent = 0f;
+			mySuccess = false;
+			patched = false;
+			loaderDownloaded = false;
+			Unzip();
+		}
+		GUI.Label(new Rect(15f, Screen.height - 45, 115f, 50f), "SF Loader v " + availableLoaderVersion, gUIStyle4);
+		GUILayout.Space(75f);
+		if (showTime)
+		{
+			elapedTime = Mathf.FloorToInt(Time.time - timeBegun);
+			float value = 100 - Mathf.FloorToInt(myProgress);
+			if (myProgress > 3f && timePerPercent == 0f)
+			{
+				timePerPercent = elapedTime / 3f;
+			}
+			remainingTime = timePerPercent * value;
+			string text = string.Empty;
+			string text2 = string.Empty;
+			string text3 = string.Empty;
+			string text4 = string.Empty;
+			string text5 = string.Empty;
+			string text6 = string.Empty;
+			text3 = Mathf.FloorToInt((Time.time - downloadStarted) / 3600f).ToString("00");
+			text = Mathf.FloorToInt((Time.time - downloadStarted) / 60f % 60f).ToString("00");
+			text2 = Mathf.FloorToInt((Time.time - downloadStarted) % 60f).ToString("00");
+			text6 = Mathf.FloorToInt(remainingTime / 3600f).ToString("00");
+			text4 = Mathf.FloorToInt(remainingTime / 60f % 60f).ToString("00");
+			text5 = Mathf.FloorToInt(remainingTime % 60f).ToString("00");
+			GUI.skin.label.fontSize = 16;
+			GUI.skin.label.alignment = TextAnchor.MiddleCenter;
+			GUI.skin.label.normal.textColor = Color.red;
+			GUILayout.Label("D/L Progress: " + currentFilename + " ~ " + Mathf.FloorToInt(myProgress) + "% completed. Elapsed Download Time " + text3 + ":" + text + ":" + text2, GUILayout.Width(Screen.width));
+			if (remainingTime > 0f)
+			{
+				GUILayout.Label("About " + text6 + ":" + text4 + ":" + text5 + " remaining.", gUIStyle2, new GUILayoutOption[0]);
+			}
+		}
+		string text7 = "^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^";
+		GUI.Label(new Rect(1f, -3f, (float)Screen.width * 0.01f * myProgress, 10f), text7, gUIStyle5);
+		if (cn >= 0f)
+		{
+			GUI.contentColor = new Color(cn, cn, cn, cn);
+			gUIStyle2.fontStyle = FontStyle.Bold;
+			GUI.Label(new Rect(0f, (float)Screen.height * 0.43f, Screen.width, 150f), "Pre-alpha 2 is live. Your participation is appreciated!", gUIStyle2);
+			gUIStyle2.fontStyle = FontStyle.Normal;
+		}
+		GUI.contentColor = Color.red;
+		if (GUI.Button(new Rect(Screen.width - 80, 10f, 75f, 50f), "Intel", gUIStyle))
+		{
+			AudioSource.PlayClipAtPoint(startSound, Camera.main.transform.position, 0.1f);
+			Application.OpenURL("http://www.community.example");
+		}
+		float num = float.Parse(availableLoaderVersion);
+		float num2 = float.Parse(installedLoaderVersion);
+		if (num > num2)
+		{
+			newLoader = true;
+			installedLoaderVersion = availableLoaderVersion;
+			timeBegun = Time.time;
+			loaderUpdating = true;
+			AudioSource.PlayClipAtPoint(startSound, Camera.main.transform.position, 0.1f);
+			WWW ww2 = new WWW("http://www.updates.example/stellarfactions/SF_Loader.zip");
+			currentFilename = "Loader auto-patch";
+			StartCoroutine(GetDownloadLoaderFunc(ww2));
+		}
+		if (!loaderUpdating && !loaderDownloaded)
+		{
+			float num3 = float.Parse(availableVersion);
+			float num4 = float.Parse(installedVersion);
+			if (num3 > num4)
+			{
+				GUI.skin.label.fontSize = 26;
+				GUI.skin.label.wordWrap = false;
+				GUI.skin.label.normal.textColor = Color.red;
+				GUI.skin.label.alignment = TextAnchor.MiddleCenter;
+				if (downloaded)
+				{
+					Patch();
+					downloaded = false;
+					patched = true;
+				}
+				if (!updating && GUI.Button(new Rect(5f, 10f, 105f, 50f), "DOWNLOAD", gUIStyle))
+				{
+					timeBegun = Time.time;
+					updating = true;
+					AudioSource.PlayClipAtPoint(startSound, Camera.main.transform.position, 0.1f);
+					WWW wW = new WWW("http://www.updates.example/stellarfactions/SF_" + availableVersion + ".zip");
+					currentFilename = "SF_" + availableVersion;
+					StartCoroutine(GetDownloadFunc(wW));
+				}
+			}
+			else if (GUI.Button(new Rect(5f, 10f, 105f, 50f), "PLAY", gUIStyle))
+			{
+				System.Diagnostics.Process process = new System.Diagnostics.Process();
+				if (newLoader)
+				{
+					process.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+					process.StartInfo.CreateNoWindow = true;
+					process.StartInfo.FileName = Application.persistentDataPath + "/playInstall.bat";
+				}
+				else
+				{
+					process.StartInfo.FileName = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonProgramFilesX86) + "/DORDAVIO Multimedia/Stellar Factions/StellarFactions.exe";
+				}
+				process.Start();
+				Application.Quit();
+			}
+		}
+	}
+
+	private IEnumerator GetZipperFunc(WWW ww)
+	{
+		WWW www = ww;
+		while (!www.isDone)
+		{
+			myProgress = www.progress * 100f;
+			yield return null;
+		}
+		byte[] bytes = www.bytes;
+		File.WriteAllBytes(Application.persistentDataPath + "/7za.exe", bytes);
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			yield break;
+		}
+		mySuccess = true;
+		myProgress = 100f;
+	}
+
+	private IEnumerator GetDownloadLoaderFunc(WWW wl)
+	{
+		if (downloadStarted == 0f)
+		{
+			downloadStarted = Time.time;
+		}
+		WWW www = wl;
+		while (!www.isDone)
+		{
+			myProgress = www.progress * 100f;
+			yield return null;
+		}
+		byte[] bytes = www.bytes;
+		File.WriteAllBytes(Application.persistentDataPath + "/SF_Loader.zip", bytes);
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			yield break;
+		}
+		loaderUpdating = false;
+		downloadStarted = 0f;
+		loaderDownloaded = true;
+		myProgress = 100f;
+		installedLoaderVersion = availableLoaderVersion;
+		WriteNewAvailableLoaderVersion();
+		WriteNewInstalledLoaderVersion();
+	}
+
+	private IEnumerator GetDownloadFunc(WWW w)
+	{
+		if (downloadStarted == 0f)
+		{
+			downloadStarted = Time.time;
+		}
+		WWW www = w;
+		while (!www.isDone)
+		{
+			myProgress = www.progress * 100f;
+			yield return null;
+		}
+		byte[] bytes = www.bytes;
+		File.WriteAllBytes(Application.persistentDataPath + "/SF_" + availableVersion + ".zip", bytes);
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			yield break;
+		}
+		downloadStarted = 0f;
+		downloaded = true;
+		myProgress = 100f;
+	}
+
+	private IEnumerator GetVersionFunc(WWW w)
+	{
+		yield return w;
+		myProgress = 100f;
+		availableVersion = w.text;
+	}
+
+	private IEnumerator GetLoaderVersionFunc(WWW w3)
+	{
+		yield return w3;
+		myProgress = 100f;
+		availableLoaderVersion = w3.text;
+	}
+
+	private void Patch()
+	{
+		if (File.Exists(Application.persistentDataPath + "/availableVersion.txt"))
+		{
+			installedVersion = availableVersion;
+			installedLoaderVersion = availableLoaderVersion;
+			WriteNewAvailableVersion();
+			WriteNewAvailableLoaderVersion();
+			WriteNewInstalledLoaderVersion();
+			WriteNewInstalledVersion();
+			mySuccess = true;
+			return;
+		}
+		installedVersion = availableVersion;
+		WriteNewAvailableVersion();
+		WriteNewInstalledVersion();
+		WriteNewUnzipBatch();
+		WriteNewAvailableLoaderVersion();
+		WriteNewInstalledLoaderVersion();
+		WriteNewPlayBatch();
+		WWW ww = new WWW("http://www.updates.example/stellarfactions/7za.exe");
+		currentFilename = "7zip (command line version)";
+		StartCoroutine(GetZipperFunc(ww));
+	}
+
+	private void ReadInstalledVersion()
+	{
+		if (!File.Exists(Application.persistentDataPath + "/InstalledVersion.txt"))
+		{
+			installedVersion = "0.0";
+			return;
+		}
+		StreamReader streamReader = null;
+		streamReader = new StreamReader(Application.persistentDataPath + "/InstalledVersion.txt");
+		installedVersion = streamReader.ReadLine();
+		streamReader.Close();
+		streamReader.Dispose();
+	}
+
+	private void ReadInstalledLoaderVersion()
+	{
+		if (!File.Exists(Application.persistentDataPath + "/InstalledLoaderVersion.txt"))
+		{
+			installedLoaderVersion = internalVersion;
+			return;
+		}
+		StreamReader streamReader = null;
+		streamReader = new StreamReader(Application.persistentDataPath + "/InstalledLoaderVersion.txt");
+		installedLoaderVersion = streamReader.ReadLine();
+		streamReader.Close();
+		streamReader.Dispose();
+	}
+
+	private void WriteNewInstalledVersion()
+	{
+		StreamWriter streamWriter = null;
+		streamWriter = File.CreateText(Application.persistentDataPath + "/InstalledVersion.txt");
+		streamWriter.WriteLine(installedVersion);
+		streamWriter.Close();
+		streamWriter.Dispose();
+	}
+
+	private void WriteNewInstalledLoaderVersion()
+	{
+		StreamWriter streamWriter = null;
+		streamWriter = File.CreateText(Application.persistentDataPath + "/InstalledLoaderVersion.txt");
+		streamWriter.WriteLine(installedLoaderVersion);
+		streamWriter.Close();
+		streamWriter.Dispose();
+	}
+
+	private void WriteNewAvailableVersion()
+	{
+		StreamWriter streamWriter = null;
+		streamWriter = File.CreateText(Application.persistentDataPath + "/availableVersion.txt");
+		streamWriter.WriteLine(availableVersion);
+		streamWriter.Close();
+		streamWriter.Dispose();
+	}
+
+	private void WriteNewAvailableLoaderVersion()
+	{
+		StreamWriter streamWriter = null;
+		streamWriter = File.CreateText(Application.persistentDataPath + "/availableLoaderVersion.txt");
+		streamWriter.WriteLine(availableLoaderVersion);
+		streamWriter.Close();
+		streamWriter.Dispose();
+	}
+
+	private void Unzip()
+	{
+		string objToPass = "../";
+		System.Diagnostics.Process process = new System.Diagnostics.Process();
+		process.StartInfo.Verb = "runas";
+		process.StartInfo.FileName = Application.persistentDataPath + "/install.bat";
+		process.StartInfo.Arguments = objToPass;
+		process.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+		process.Start();
+		process.WaitForExit();
+	}
+
+	private void WriteNewUnzipBatch()
+	{
+		StreamWriter streamWriter = null;
+		streamWriter = File.CreateText(Application.persistentDataPath + "/install.bat");
+		streamWriter.WriteLine("set Windows64=y");
+		streamWriter.WriteLine("set ProgRoot=%ProgramFiles%");
+		streamWriter.WriteLine("if not \"%ProgramFiles(x86)%\" == \"\" set ProgRoot=%ProgramFiles(x86)%");
+		streamWriter.WriteLine("cd \"" + Application.persistentDataPath + "\"");
+		streamWriter.WriteLine("7za.EXE x *");
+		streamWriter.WriteLine("IF EXIST \"stellarfactions.exe\" copy \"stellarfactions.exe\" \"%ProgRoot%\\DORDAVIO Multimedia\\Stellar Factions\\StellarFactions.exe\"");
+		streamWriter.WriteLine("IF EXIST \"StellarFactions_Data\" xcopy \"StellarFactions_Data\\*.*\" \"%ProgRoot%\\DORDAVIO Multimedia\\Stellar Factions\\StellarFactions_Data\\\" /e /s /q /i /y");
+		streamWriter.WriteLine("IF EXIST \"StellarFactions_Data\" (rmdir \"StellarFactions_Data\" /s /q)");
+		streamWriter.WriteLine("IF EXIST \"stellarfactions.exe\" Del stellarfactions.exe /q");
+		streamWriter.WriteLine("Del *.zip /q");
+		streamWriter.Close();
+		streamWriter.Dispose();
+	}
+
+	private void WriteNewPlayBatch()
+	{
+		StreamWriter streamWriter = null;
+		streamWriter = File.CreateText(Application.persistentDataPath + "/playInstall.bat");
+		streamWriter.WriteLine("set Windows64=y");
+		streamWriter.WriteLine("set ProgRoot=%ProgramFiles%");
+		streamWriter.WriteLine("if not \"%ProgramFiles(x86)%\" == \"\" set ProgRoot=%ProgramFiles(x86)%");
+		streamWriter.WriteLine("cd \"" + Application.persistentDataPath + "\"");
+		streamWriter.WriteLine("IF EXIST \"SF_Loader.exe\" copy \"SF_Loader.exe\" \"%ProgRoot%\\DORDAVIO Multimedia\\Stellar Factions\\SF_Loader.exe\" /y");
+		streamWriter.WriteLine("IF EXIST \"SF_Loader_Data\" xcopy \"SF_Loader_Data\\*.*\" \"%ProgRoot%\\DORDAVIO Multimedia\\Stellar Factions\\SF_Loader_Data\\\" /e /s /q /i /y");
+		streamWriter.WriteLine("IF EXIST \"SF_Loader_Data\" (rmdir \"SF_Loader_Data\" /s /q)");
+		streamWriter.WriteLine("IF EXIST \"SF_Loader.exe\" Del SF_Loader.exe /q");
+		streamWriter.WriteLine("cd %ProgRoot%\\DORDAVIO Multimedia\\Stellar Factions\\");
+		streamWriter.WriteLine("start stellarfactions.exe");
+		streamWriter.Close();
+		streamWriter.Dispose();
+	}
+
+	private void urlShortcutToDesktop(string linkName, string linkUrl)
+	{
+		string folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory);
+		using (StreamWriter streamWriter = new StreamWriter(folderPath + "\\" + linkName + ".url"))
+		{
+			streamWriter.WriteLine("[InternetShortcut]");
+			streamWriter.WriteLine("URL=" + linkUrl);
+			streamWriter.Flush();
+		}
+	}
+
+	private void appShortcutToDesktop(string linkName)
+	{
+		string folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory);
+		using (StreamWriter streamWriter = new StreamWriter(folderPath + "\\" + linkName + ".url"))
+		{
+			string value = Assembly.GetExecutingAssembly().Location;
+			streamWriter.WriteLine("[InternetShortcut]");
+			streamWriter.WriteLine("URL=file:///" + value);
+			streamWriter.WriteLine("IconIndex=0");
+			string value2 = value.Replace('\\', '/');
+			streamWriter.WriteLine("IconFile=" + value2);
+			streamWriter.Flush();
+		}
+	}
+
+	public void CreateFolder(string FolderPath)
+	{
+		DirectoryInfo directoryInfo = new DirectoryInfo(FolderPath);
+		try
+		{
+			if (directoryInfo.Exists)
+			{
+				Debug.LogError("Folder already exists.");
+			}
+			else
+			{
+				directoryInfo.Create();
+			}
+		}
+		catch (System.Exception ex)
+		{
+			Debug.LogError(ex.ToString());
+		}
+	}
+
+	private void CreateShortcut(string shortcutPath, string shortcutDest, string shortcutIcon)
+	{
+		StreamWriter streamWriter = new StreamWriter(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory), shortcutPath));
+		streamWriter.WriteLine("[InternetShortcut]");
+		streamWriter.WriteLine("URL=file:///" + shortcutDest);
+		streamWriter.WriteLine("IconIndex=0");
+		streamWriter.WriteLine("IconFile=" + shortcutIcon);
+		streamWriter.Close();
+	}
+
+	private void ReadShortcut(string shortcutPath)
+	{
+		StreamReader streamReader = new StreamReader(shortcutPath);
+		string str = streamReader.ReadLine();
+		string str2 = streamReader.ReadLine();
+		string str3 = streamReader.ReadLine();
+		string str4 = streamReader.ReadLine();
+		Debug.LogError(str + "\n" + str2 + "\n" + str3 + "\n" + str4 + "\n");
+		streamReader.Close();
+	}
+
+	public void DeleteFolder(string FolderPath)
+	{
+		DirectoryInfo directoryInfo = new DirectoryInfo(FolderPath);
+		try
+		{
+			if (directoryInfo.Exists)
+			{
+				directoryInfo.Delete(true);
+			}
+		}
+		catch (System.Exception ex)
+		{
+			Debug.LogError(ex.ToString());
+		}
+	}
+
+	public void CopyAll(DirectoryInfo source, DirectoryInfo target)
+	{
+		if (source.FullName.ToLower() == target.FullName.ToLower())
+		{
+			return;
+		}
+		if (!Directory.Exists(target.FullName))
+		{
+			Directory.CreateDirectory(target.FullName);
+		}
+		FileInfo[] files = source.GetFiles();
+		foreach (FileInfo fileInfo in files)
+		{
+			fileInfo.CopyTo(Path.Combine(target.ToString(), fileInfo.Name), true);
+		}
+		DirectoryInfo[] directories = source.GetDirectories();
+		foreach (DirectoryInfo directoryInfo in directories)
+		{
+			DirectoryInfo target2 = target.CreateSubdirectory(directoryInfo.Name);
+			CopyAll(directoryInfo, target2);
+		}
+	}
+
+	public void MoveAll(DirectoryInfo source, DirectoryInfo target)
+	{
+		try
+		{
+			if (source.Exists && !target.Exists)
+			{
+				source.MoveTo(target.ToString());
+			}
+		}
+		catch (IOException ex)
+		{
+			Debug.LogError(ex.Message);
+		}
+	}
+
+	public void RenameTo(DirectoryInfo di, string NewName)
+	{
+		if (di == null)
+		{
+			Debug.LogError("Directory info to rename cannot be null");
+			return;
+		}
+		if (IsNullOrWhiteSpace(NewName))
+		{
+			Debug.LogError("New name cannot be null or blank");
+			return;
+		}
+		di.MoveTo(Path.Combine(di.Parent.FullName, NewName));
+	}
+
+	private bool IsNullOrWhiteSpace(string value)
+	{
+		if (value == null)
+		{
+			return true;
+		}
+		for (int i = 0; i < value.Length; i++)
+		{
+			if (!char.IsWhiteSpace(value[i]))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	public string Md5Sum(string input)
+	{
+		MD5 mD = MD5.Create();
+		byte[] bytes = Encoding.ASCII.GetBytes(input);
+		byte[] array = mD.ComputeHash(bytes);
+		StringBuilder stringBuilder = new StringBuilder();
+		for (int i = 0; i < array.Length; i++)
+		{
+			stringBuilder.Append(array[i].ToString("X2"));
+		}
+		return stringBuilder.ToString();
+	}
+}
