@@ -214,7 +214,7 @@ public class SFloader : MonoBehaviour
 				}
 				else
 				{
-					process.StartInfo.FileName = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonProgramFilesX86) + "/DORDAVIO Multimedia/Stellar Factions/StellarFactions.exe";
+					process.StartInfo.FileName = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFilesX86) + "/DORDAVIO Multimedia/Stellar Factions/StellarFactions.exe";
 				}
 				process.Start();
 				Application.Quit();
