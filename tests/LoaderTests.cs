@@ -8,7 +8,7 @@ using Xunit;
 
 // Drives the real SFloader through the engine stand-in's player loop, against the update server stand-in on a
 // free loopback port that the proxy setting points at, with a data folder of each test's own.
-public class LoaderTests
+public class LoaderTests : IDisposable
 {
 	private static readonly string served = Directory.CreateTempSubdirectory().FullName;
 	private readonly string data = Directory.CreateTempSubdirectory().FullName;
@@ -29,6 +29,11 @@ public class LoaderTests
 		Application.persistentDataPath = data;
 		Console.SetOut(log);
 		Console.SetError(log);
+	}
+
+	public void Dispose()
+	{
+		Directory.Delete(data, true);
 	}
 
 	private static string Served(string name)
