@@ -61,6 +61,19 @@ public class LoaderTests : IDisposable
 		return done();
 	}
 
+	private PlayerLoop StartAndClickDownload()
+	{
+		PlayerLoop loop = new PlayerLoop(new SFloader());
+		Assert.True(Run(loop, () => Logged("[DOWNLOAD]")));
+		GUI.Click("DOWNLOAD");
+		return loop;
+	}
+
+	private string Version(string name)
+	{
+		return File.ReadAllText(Data(name)).Trim();
+	}
+
 	[Fact]
 	public void StartDrawsOnlyOnceBothVersionsAreIn()
 	{
@@ -78,16 +91,14 @@ public class LoaderTests : IDisposable
 	[Fact]
 	public void DownloadInstallsTheGameThenOffersPlay()
 	{
-		PlayerLoop loop = new PlayerLoop(new SFloader());
-		Assert.True(Run(loop, () => Logged("[DOWNLOAD]")));
-		GUI.Click("DOWNLOAD");
+		PlayerLoop loop = StartAndClickDownload();
 		Assert.True(Run(loop, () => Logged("'" + Data("install.bat") + "'") && Logged("[PLAY]")));
 		Assert.Contains("D/L Progress: SF_0.2 ~", log.ToString());
 		Assert.True(File.Exists(Data("SF_0.2.zip")) && File.Exists(Data("7za.exe")) && File.Exists(Data("playInstall.bat")));
-		Assert.Equal("0.2", File.ReadAllText(Data("InstalledVersion.txt")).Trim());
-		Assert.Equal("0.2", File.ReadAllText(Data("availableVersion.txt")).Trim());
-		Assert.Equal("0.1", File.ReadAllText(Data("InstalledLoaderVersion.txt")).Trim());
-		Assert.Equal("0.1", File.ReadAllText(Data("availableLoaderVersion.txt")).Trim());
+		Assert.Equal("0.2", Version("InstalledVersion.txt"));
+		Assert.Equal("0.2", Version("availableVersion.txt"));
+		Assert.Equal("0.1", Version("InstalledLoaderVersion.txt"));
+		Assert.Equal("0.1", Version("availableLoaderVersion.txt"));
 		Assert.Contains("cd \"" + data + "\"" + Environment.NewLine + "7za.EXE x *", File.ReadAllText(Data("install.bat")));
 	}
 
@@ -96,12 +107,10 @@ public class LoaderTests : IDisposable
 	{
 		File.WriteAllText(Data("availableVersion.txt"), "0.1");
 		File.WriteAllText(Data("InstalledVersion.txt"), "0.1");
-		PlayerLoop loop = new PlayerLoop(new SFloader());
-		Assert.True(Run(loop, () => Logged("[DOWNLOAD]")));
-		GUI.Click("DOWNLOAD");
+		PlayerLoop loop = StartAndClickDownload();
 		Assert.True(Run(loop, () => Logged("install.bat'")));
-		Assert.Equal("0.2", File.ReadAllText(Data("InstalledVersion.txt")).Trim());
-		Assert.Equal("0.2", File.ReadAllText(Data("availableVersion.txt")).Trim());
+		Assert.Equal("0.2", Version("InstalledVersion.txt"));
+		Assert.Equal("0.2", Version("availableVersion.txt"));
 		Assert.False(File.Exists(Data("7za.exe")));
 	}
 
@@ -110,9 +119,7 @@ public class LoaderTests : IDisposable
 	{
 		File.WriteAllText(Served("version.txt"), "0.3");
 		File.WriteAllText(Data("InstalledVersion.txt"), "0.1");
-		PlayerLoop loop = new PlayerLoop(new SFloader());
-		Assert.True(Run(loop, () => Logged("[DOWNLOAD]")));
-		GUI.Click("DOWNLOAD");
+		PlayerLoop loop = StartAndClickDownload();
 		Run(loop, () => false, 50);
 		Assert.Equal("0.1", File.ReadAllText(Data("InstalledVersion.txt")));
 		Assert.False(File.Exists(Data("availableVersion.txt")) || File.Exists(Data("install.bat")) || Logged("install.bat'"));
@@ -126,8 +133,8 @@ public class LoaderTests : IDisposable
 		Assert.True(Run(loop, () => Logged("install.bat'")));
 		Run(loop, () => false, 50);
 		Assert.True(File.Exists(Data("SF_Loader.zip")));
-		Assert.Equal("0.2", File.ReadAllText(Data("InstalledLoaderVersion.txt")).Trim());
-		Assert.Equal("0.2", File.ReadAllText(Data("availableLoaderVersion.txt")).Trim());
+		Assert.Equal("0.2", Version("InstalledLoaderVersion.txt"));
+		Assert.Equal("0.2", Version("availableLoaderVersion.txt"));
 		Assert.Single(Regex.Matches(log.ToString(), "PlayClipAtPoint"));
 	}
 
