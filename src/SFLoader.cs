@@ -230,12 +230,13 @@ public class SFloader : MonoBehaviour
 			myProgress = www.progress * 100f;
 			yield return null;
 		}
-		byte[] bytes = www.bytes;
-		File.WriteAllBytes(Application.persistentDataPath + "/7za.exe", bytes);
 		if (!string.IsNullOrEmpty(www.error))
 		{
+			Debug.LogError(www.error);
 			yield break;
 		}
+		byte[] bytes = www.bytes;
+		File.WriteAllBytes(Application.persistentDataPath + "/7za.exe", bytes);
 		mySuccess = true;
 		myProgress = 100f;
 	}
@@ -252,12 +253,15 @@ public class SFloader : MonoBehaviour
 			myProgress = www.progress * 100f;
 			yield return null;
 		}
-		byte[] bytes = www.bytes;
-		File.WriteAllBytes(Application.persistentDataPath + "/SF_Loader.zip", bytes);
 		if (!string.IsNullOrEmpty(www.error))
 		{
+			Debug.LogError(www.error);
+			loaderUpdating = false;
+			downloadStarted = 0f;
 			yield break;
 		}
+		byte[] bytes = www.bytes;
+		File.WriteAllBytes(Application.persistentDataPath + "/SF_Loader.zip", bytes);
 		loaderUpdating = false;
 		downloadStarted = 0f;
 		loaderDownloaded = true;
@@ -279,12 +283,15 @@ public class SFloader : MonoBehaviour
 			myProgress = www.progress * 100f;
 			yield return null;
 		}
-		byte[] bytes = www.bytes;
-		File.WriteAllBytes(Application.persistentDataPath + "/SF_" + availableVersion + ".zip", bytes);
 		if (!string.IsNullOrEmpty(www.error))
 		{
+			Debug.LogError(www.error);
+			updating = false;
+			downloadStarted = 0f;
 			yield break;
 		}
+		byte[] bytes = www.bytes;
+		File.WriteAllBytes(Application.persistentDataPath + "/SF_" + availableVersion + ".zip", bytes);
 		downloadStarted = 0f;
 		downloaded = true;
 		myProgress = 100f;

@@ -122,7 +122,17 @@ public class LoaderTests : IDisposable
 		PlayerLoop loop = StartAndClickDownload();
 		Run(loop, () => false, 50);
 		Assert.Equal("0.1", File.ReadAllText(Data("InstalledVersion.txt")));
-		Assert.False(File.Exists(Data("availableVersion.txt")) || File.Exists(Data("install.bat")) || Logged("install.bat'"));
+		Assert.False(File.Exists(Data("SF_0.3.zip")) || File.Exists(Data("availableVersion.txt")) || File.Exists(Data("install.bat")) || Logged("install.bat'"));
+		string lastFrame = log.ToString().Substring(log.ToString().LastIndexOf("--- frame ---"));
+		Assert.Contains("[DOWNLOAD]", lastFrame);
+		Assert.DoesNotContain("D/L Progress", lastFrame);
+		File.WriteAllText(Served("version.txt"), "0.2");
+		File.Delete(Served("7za.exe"));
+		log.GetStringBuilder().Clear();
+		loop = StartAndClickDownload();
+		Assert.True(Run(loop, () => Logged("404 Not Found")));
+		Run(loop, () => false, 20);
+		Assert.False(File.Exists(Data("7za.exe")) || Logged("install.bat'"));
 	}
 
 	[Fact]
@@ -136,6 +146,13 @@ public class LoaderTests : IDisposable
 		Assert.Equal("0.2", Version("InstalledLoaderVersion.txt"));
 		Assert.Equal("0.2", Version("availableLoaderVersion.txt"));
 		Assert.Single(Regex.Matches(log.ToString(), "PlayClipAtPoint"));
+		File.WriteAllText(Served("availableLoaderVersion.txt"), "0.3");
+		File.Delete(Served("SF_Loader.zip"));
+		File.WriteAllText(Data("InstalledVersion.txt"), "0.2");
+		File.WriteAllText(Data("SF_Loader.zip"), "old");
+		loop = new PlayerLoop(new SFloader());
+		Assert.True(Run(loop, () => Logged("404 Not Found") && Logged("[PLAY]")));
+		Assert.Equal("old", File.ReadAllText(Data("SF_Loader.zip")));
 	}
 
 	[Fact]
