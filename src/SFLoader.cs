@@ -402,6 +402,10 @@ public class SFloader : MonoBehaviour
 
 	private void Unzip()
 	{
+		if (!File.Exists(Application.persistentDataPath + "/install.bat") || !File.Exists(Application.persistentDataPath + "/7za.exe"))
+		{
+			return;
+		}
 		string objToPass = "../";
 		System.Diagnostics.Process process = new System.Diagnostics.Process();
 		process.StartInfo.Verb = "runas";

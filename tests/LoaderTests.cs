@@ -107,11 +107,13 @@ public class LoaderTests : IDisposable
 	{
 		File.WriteAllText(Data("availableVersion.txt"), "0.1");
 		File.WriteAllText(Data("InstalledVersion.txt"), "0.1");
+		File.WriteAllText(Data("install.bat"), string.Empty);
+		File.WriteAllText(Data("7za.exe"), "old");
 		PlayerLoop loop = StartAndClickDownload();
 		Assert.True(Run(loop, () => Logged("install.bat'")));
 		Assert.Equal("0.2", Version("InstalledVersion.txt"));
 		Assert.Equal("0.2", Version("availableVersion.txt"));
-		Assert.False(File.Exists(Data("7za.exe")));
+		Assert.Equal("old", File.ReadAllText(Data("7za.exe")));
 	}
 
 	[Fact]
@@ -140,8 +142,9 @@ public class LoaderTests : IDisposable
 	{
 		File.WriteAllText(Served("availableLoaderVersion.txt"), "0.2");
 		PlayerLoop loop = new PlayerLoop(new SFloader());
-		Assert.True(Run(loop, () => Logged("install.bat'")));
+		Assert.True(Run(loop, () => File.Exists(Data("InstalledLoaderVersion.txt"))));
 		Run(loop, () => false, 50);
+		Assert.False(Logged("install.bat'"));
 		Assert.True(File.Exists(Data("SF_Loader.zip")));
 		Assert.Equal("0.2", Version("InstalledLoaderVersion.txt"));
 		Assert.Equal("0.2", Version("availableLoaderVersion.txt"));
@@ -167,6 +170,8 @@ public class LoaderTests : IDisposable
 		Assert.Contains("OpenURL: http://www.community.example", log.ToString());
 		Assert.Contains("process '" + Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + "/", log.ToString());
 		File.WriteAllText(Served("availableLoaderVersion.txt"), "0.2");
+		File.WriteAllText(Data("install.bat"), string.Empty);
+		File.WriteAllText(Data("7za.exe"), string.Empty);
 		loop = new PlayerLoop(new SFloader());
 		Assert.True(Run(loop, () => Logged("install.bat'") && Logged("[PLAY]")));
 		GUI.Click("PLAY");
