@@ -32,6 +32,7 @@ public class SFloader : MonoBehaviour
 	private string internalVersion = "0.1";
 	private bool newLoader;
 	private bool showTime;
+	private string versionError = string.Empty;
 	private void Start()
 	{
 		myTimer = -30;
@@ -58,6 +59,7 @@ public class SFloader : MonoBehaviour
 	{
 		if (availableVersion == string.Empty || installedVersion == string.Empty || availableLoaderVersion == string.Empty || installedLoaderVersion == string.Empty)
 		{
+			GUILayout.Label(versionError);
 			return;
 		}
 		GUI.skin = null;
@@ -300,6 +302,11 @@ public class SFloader : MonoBehaviour
 	private IEnumerator GetVersionFunc(WWW w)
 	{
 		yield return w;
+		if (!string.IsNullOrEmpty(w.error))
+		{
+			versionError = w.error;
+			yield break;
+		}
 		myProgress = 100f;
 		availableVersion = w.text;
 	}
@@ -307,6 +314,11 @@ public class SFloader : MonoBehaviour
 	private IEnumerator GetLoaderVersionFunc(WWW w3)
 	{
 		yield return w3;
+		if (!string.IsNullOrEmpty(w3.error))
+		{
+			versionError = w3.error;
+			yield break;
+		}
 		myProgress = 100f;
 		availableLoaderVersion = w3.text;
 	}

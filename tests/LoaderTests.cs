@@ -79,6 +79,7 @@ public class LoaderTests : IDisposable
 	{
 		File.Delete(Served("availableLoaderVersion.txt"));
 		Assert.False(Run(new PlayerLoop(new SFloader()), () => Logged("SF Loader"), 100));
+		Assert.Contains("--- frame ---" + Environment.NewLine + "404 Not Found", log.ToString());
 		File.WriteAllText(Served("availableLoaderVersion.txt"), "0.1");
 		Assert.True(Run(new PlayerLoop(new SFloader()), () => Logged("[DOWNLOAD]")));
 		Assert.Contains("SF Loader v 0.1", log.ToString());
