@@ -166,8 +166,8 @@ public class SFloader : MonoBehaviour
 			AudioSource.PlayClipAtPoint(startSound, Camera.main.transform.position, 0.1f);
 			Application.OpenURL("http://www.community.example");
 		}
-		float num = float.Parse(availableLoaderVersion);
-		float num2 = float.Parse(installedLoaderVersion);
+		float num = float.Parse(availableLoaderVersion, System.Globalization.CultureInfo.InvariantCulture);
+		float num2 = float.Parse(installedLoaderVersion, System.Globalization.CultureInfo.InvariantCulture);
 		if (num > num2)
 		{
 			newLoader = true;
@@ -181,8 +181,8 @@ public class SFloader : MonoBehaviour
 		}
 		if (!loaderUpdating && !loaderDownloaded)
 		{
-			float num3 = float.Parse(availableVersion);
-			float num4 = float.Parse(installedVersion);
+			float num3 = float.Parse(availableVersion, System.Globalization.CultureInfo.InvariantCulture);
+			float num4 = float.Parse(installedVersion, System.Globalization.CultureInfo.InvariantCulture);
 			if (num3 > num4)
 			{
 				GUI.skin.label.fontSize = 26;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -85,7 +86,9 @@ public class LoaderTests : IDisposable
 		Assert.Contains("SF Loader v 0.1", log.ToString());
 		File.WriteAllText(Data("InstalledVersion.txt"), "0.2");
 		log.GetStringBuilder().Clear();
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
 		Assert.True(Run(new PlayerLoop(new SFloader()), () => Logged("[PLAY]")));
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Assert.DoesNotContain("[DOWNLOAD]", log.ToString());
 	}
 
