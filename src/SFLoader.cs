@@ -63,40 +63,33 @@ public class SFloader : MonoBehaviour
 			return;
 		}
 		GUI.skin = null;
-		GUIStyle gUIStyle = new GUIStyle(GUI.skin.button)
+		GUIStyle buttonStyle = new GUIStyle(GUI.skin.button)
 		{
 			fontSize = 14
 		};
-		gUIStyle.normal.textColor = Color.red;
-		gUIStyle.alignment = TextAnchor.MiddleCenter;
-		GUIStyle gUIStyle2 = new GUIStyle
+		buttonStyle.normal.textColor = Color.red;
+		buttonStyle.alignment = TextAnchor.MiddleCenter;
+		GUIStyle largeTextStyle = new GUIStyle
 		{
 			fontSize = 22
 		};
-		gUIStyle2.normal.textColor = Color.red;
-		gUIStyle2.alignment = TextAnchor.MiddleCenter;
-		gUIStyle2.wordWrap = true;
-		GUIStyle gUIStyle3 = new GUIStyle
-		{
-			fontSize = 12
-		};
-		gUIStyle3.normal.textColor = Color.red;
-		gUIStyle3.alignment = TextAnchor.MiddleCenter;
-		gUIStyle3.wordWrap = true;
-		GUIStyle gUIStyle4 = new GUIStyle
+		largeTextStyle.normal.textColor = Color.red;
+		largeTextStyle.alignment = TextAnchor.MiddleCenter;
+		largeTextStyle.wordWrap = true;
+		GUIStyle versionStyle = new GUIStyle
 		{
 			fontSize = 16
 		};
-		gUIStyle4.normal.textColor = Color.red;
-		gUIStyle4.alignment = TextAnchor.MiddleLeft;
-		gUIStyle4.wordWrap = true;
-		GUIStyle gUIStyle5 = new GUIStyle(GUI.skin.label)
+		versionStyle.normal.textColor = Color.red;
+		versionStyle.alignment = TextAnchor.MiddleLeft;
+		versionStyle.wordWrap = true;
+		GUIStyle progressBarStyle = new GUIStyle(GUI.skin.label)
 		{
 			fontSize = 8
 		};
-		gUIStyle5.normal.textColor = Color.red;
-		gUIStyle5.alignment = TextAnchor.UpperLeft;
-		gUIStyle5.wordWrap = false;
+		progressBarStyle.normal.textColor = Color.red;
+		progressBarStyle.alignment = TextAnchor.UpperLeft;
+		progressBarStyle.wordWrap = false;
 		if (myTimer < 0)
 		{
 			myTimer++;
@@ -119,7 +112,7 @@ public class SFloader : MonoBehaviour
 			loaderDownloaded = false;
 			Unzip();
 		}
-		GUI.Label(new Rect(15f, Screen.height - 45, 115f, 50f), "SF Loader v " + availableLoaderVersion, gUIStyle4);
+		GUI.Label(new Rect(15f, Screen.height - 45, 115f, 50f), "SF Loader v " + availableLoaderVersion, versionStyle);
 		GUILayout.Space(75f);
 		if (showTime)
 		{
@@ -148,20 +141,20 @@ public class SFloader : MonoBehaviour
 			GUILayout.Label("D/L Progress: " + currentFilename + " ~ " + Mathf.FloorToInt(myProgress) + "% completed. Elapsed Download Time " + text3 + ":" + text + ":" + text2, GUILayout.Width(Screen.width));
 			if (remainingTime > 0f)
 			{
-				GUILayout.Label("About " + text6 + ":" + text4 + ":" + text5 + " remaining.", gUIStyle2, new GUILayoutOption[0]);
+				GUILayout.Label("About " + text6 + ":" + text4 + ":" + text5 + " remaining.", largeTextStyle, new GUILayoutOption[0]);
 			}
 		}
 		string text7 = "^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^";
-		GUI.Label(new Rect(1f, -3f, (float)Screen.width * 0.01f * myProgress, 10f), text7, gUIStyle5);
+		GUI.Label(new Rect(1f, -3f, (float)Screen.width * 0.01f * myProgress, 10f), text7, progressBarStyle);
 		if (cn >= 0f)
 		{
 			GUI.contentColor = new Color(cn, cn, cn, cn);
-			gUIStyle2.fontStyle = FontStyle.Bold;
-			GUI.Label(new Rect(0f, (float)Screen.height * 0.43f, Screen.width, 150f), "Pre-alpha 2 is live. Your participation is appreciated!", gUIStyle2);
-			gUIStyle2.fontStyle = FontStyle.Normal;
+			largeTextStyle.fontStyle = FontStyle.Bold;
+			GUI.Label(new Rect(0f, (float)Screen.height * 0.43f, Screen.width, 150f), "Pre-alpha 2 is live. Your participation is appreciated!", largeTextStyle);
+			largeTextStyle.fontStyle = FontStyle.Normal;
 		}
 		GUI.contentColor = Color.red;
-		if (GUI.Button(new Rect(Screen.width - 80, 10f, 75f, 50f), "Intel", gUIStyle))
+		if (GUI.Button(new Rect(Screen.width - 80, 10f, 75f, 50f), "Intel", buttonStyle))
 		{
 			AudioSource.PlayClipAtPoint(startSound, Camera.main.transform.position, 0.1f);
 			Application.OpenURL("http://www.community.example");
@@ -195,7 +188,7 @@ public class SFloader : MonoBehaviour
 					downloaded = false;
 					patched = true;
 				}
-				if (!updating && GUI.Button(new Rect(5f, 10f, 105f, 50f), "DOWNLOAD", gUIStyle))
+				if (!updating && GUI.Button(new Rect(5f, 10f, 105f, 50f), "DOWNLOAD", buttonStyle))
 				{
 					timeBegun = Time.time;
 					updating = true;
@@ -205,7 +198,7 @@ public class SFloader : MonoBehaviour
 					StartCoroutine(GetDownloadFunc(wW));
 				}
 			}
-			else if (GUI.Button(new Rect(5f, 10f, 105f, 50f), "PLAY", gUIStyle))
+			else if (GUI.Button(new Rect(5f, 10f, 105f, 50f), "PLAY", buttonStyle))
 			{
 				System.Diagnostics.Process process = new System.Diagnostics.Process();
 				if (newLoader)
