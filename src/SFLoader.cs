@@ -26,7 +26,7 @@ public class SFloader : MonoBehaviour
 	private string currentFilename = string.Empty;
 	private float timeBegun;
 	private float downloadStarted;
-	private float elapedTime;
+	private float elapsedTime;
 	private float remainingTime;
 	private float timePerPercent;
 	private string internalVersion = "0.1";
@@ -116,36 +116,30 @@ public class SFloader : MonoBehaviour
 		GUILayout.Space(75f);
 		if (showTime)
 		{
-			elapedTime = Mathf.FloorToInt(Time.time - timeBegun);
-			float value = 100 - Mathf.FloorToInt(myProgress);
+			elapsedTime = Mathf.FloorToInt(Time.time - timeBegun);
+			float remainingPercent = 100 - Mathf.FloorToInt(myProgress);
 			if (myProgress > 3f && timePerPercent == 0f)
 			{
-				timePerPercent = elapedTime / 3f;
+				timePerPercent = elapsedTime / 3f;
 			}
-			remainingTime = timePerPercent * value;
-			string text = string.Empty;
-			string text2 = string.Empty;
-			string text3 = string.Empty;
-			string text4 = string.Empty;
-			string text5 = string.Empty;
-			string text6 = string.Empty;
-			text3 = Mathf.FloorToInt((Time.time - downloadStarted) / 3600f).ToString("00");
-			text = Mathf.FloorToInt((Time.time - downloadStarted) / 60f % 60f).ToString("00");
-			text2 = Mathf.FloorToInt((Time.time - downloadStarted) % 60f).ToString("00");
-			text6 = Mathf.FloorToInt(remainingTime / 3600f).ToString("00");
-			text4 = Mathf.FloorToInt(remainingTime / 60f % 60f).ToString("00");
-			text5 = Mathf.FloorToInt(remainingTime % 60f).ToString("00");
+			remainingTime = timePerPercent * remainingPercent;
+			string elapsedHours = Mathf.FloorToInt((Time.time - downloadStarted) / 3600f).ToString("00");
+			string elapsedMinutes = Mathf.FloorToInt((Time.time - downloadStarted) / 60f % 60f).ToString("00");
+			string elapsedSeconds = Mathf.FloorToInt((Time.time - downloadStarted) % 60f).ToString("00");
+			string remainingHours = Mathf.FloorToInt(remainingTime / 3600f).ToString("00");
+			string remainingMinutes = Mathf.FloorToInt(remainingTime / 60f % 60f).ToString("00");
+			string remainingSeconds = Mathf.FloorToInt(remainingTime % 60f).ToString("00");
 			GUI.skin.label.fontSize = 16;
 			GUI.skin.label.alignment = TextAnchor.MiddleCenter;
 			GUI.skin.label.normal.textColor = Color.red;
-			GUILayout.Label("D/L Progress: " + currentFilename + " ~ " + Mathf.FloorToInt(myProgress) + "% completed. Elapsed Download Time " + text3 + ":" + text + ":" + text2, GUILayout.Width(Screen.width));
+			GUILayout.Label("D/L Progress: " + currentFilename + " ~ " + Mathf.FloorToInt(myProgress) + "% completed. Elapsed Download Time " + elapsedHours + ":" + elapsedMinutes + ":" + elapsedSeconds, GUILayout.Width(Screen.width));
 			if (remainingTime > 0f)
 			{
-				GUILayout.Label("About " + text6 + ":" + text4 + ":" + text5 + " remaining.", largeTextStyle, new GUILayoutOption[0]);
+				GUILayout.Label("About " + remainingHours + ":" + remainingMinutes + ":" + remainingSeconds + " remaining.", largeTextStyle, new GUILayoutOption[0]);
 			}
 		}
-		string text7 = "^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^";
-		GUI.Label(new Rect(1f, -3f, (float)Screen.width * 0.01f * myProgress, 10f), text7, progressBarStyle);
+		string progressBar = "^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^";
+		GUI.Label(new Rect(1f, -3f, (float)Screen.width * 0.01f * myProgress, 10f), progressBar, progressBarStyle);
 		if (cn >= 0f)
 		{
 			GUI.contentColor = new Color(cn, cn, cn, cn);
