@@ -36,14 +36,14 @@ public class SFloader : MonoBehaviour
 	private void Start()
 	{
 		myTimer = -30;
-		WWW w = new WWW("http://www.updates.example/stellarfactions/version.txt");
+		WWW versionRequest = new WWW("http://www.updates.example/stellarfactions/version.txt");
 		currentFilename = "version_data";
-		StartCoroutine(GetVersionFunc(w));
+		StartCoroutine(GetVersionFunc(versionRequest));
 		ReadInstalledVersion();
 		ReadInstalledLoaderVersion();
-		WWW w3 = new WWW("http://www.updates.example/stellarfactions/availableLoaderVersion.txt");
+		WWW loaderVersionRequest = new WWW("http://www.updates.example/stellarfactions/availableLoaderVersion.txt");
 		currentFilename = "version_data";
-		StartCoroutine(GetLoaderVersionFunc(w3));
+		StartCoroutine(GetLoaderVersionFunc(loaderVersionRequest));
 	}
 
 	private void Update()
@@ -162,9 +162,9 @@ public class SFloader : MonoBehaviour
 			timeBegun = Time.time;
 			loaderUpdating = true;
 			AudioSource.PlayClipAtPoint(startSound, Camera.main.transform.position, 0.1f);
-			WWW ww2 = new WWW("http://www.updates.example/stellarfactions/SF_Loader.zip");
+			WWW loaderRequest = new WWW("http://www.updates.example/stellarfactions/SF_Loader.zip");
 			currentFilename = "Loader auto-patch";
-			StartCoroutine(GetDownloadLoaderFunc(ww2));
+			StartCoroutine(GetDownloadLoaderFunc(loaderRequest));
 		}
 		if (!loaderUpdating && !loaderDownloaded)
 		{
@@ -187,9 +187,9 @@ public class SFloader : MonoBehaviour
 					timeBegun = Time.time;
 					updating = true;
 					AudioSource.PlayClipAtPoint(startSound, Camera.main.transform.position, 0.1f);
-					WWW wW = new WWW("http://www.updates.example/stellarfactions/SF_" + availableVersion + ".zip");
+					WWW gameRequest = new WWW("http://www.updates.example/stellarfactions/SF_" + availableVersion + ".zip");
 					currentFilename = "SF_" + availableVersion;
-					StartCoroutine(GetDownloadFunc(wW));
+					StartCoroutine(GetDownloadFunc(gameRequest));
 				}
 			}
 			else if (GUI.Button(new Rect(5f, 10f, 105f, 50f), "PLAY", buttonStyle))
@@ -211,9 +211,8 @@ public class SFloader : MonoBehaviour
 		}
 	}
 
-	private IEnumerator GetZipperFunc(WWW ww)
+	private IEnumerator GetZipperFunc(WWW www)
 	{
-		WWW www = ww;
 		while (!www.isDone)
 		{
 			myProgress = www.progress * 100f;
@@ -224,19 +223,17 @@ public class SFloader : MonoBehaviour
 			Debug.LogError(www.error);
 			yield break;
 		}
-		byte[] bytes = www.bytes;
-		File.WriteAllBytes(Application.persistentDataPath + "/7za.exe", bytes);
+		File.WriteAllBytes(Application.persistentDataPath + "/7za.exe", www.bytes);
 		mySuccess = true;
 		myProgress = 100f;
 	}
 
-	private IEnumerator GetDownloadLoaderFunc(WWW wl)
+	private IEnumerator GetDownloadLoaderFunc(WWW www)
 	{
 		if (downloadStarted == 0f)
 		{
 			downloadStarted = Time.time;
 		}
-		WWW www = wl;
 		while (!www.isDone)
 		{
 			myProgress = www.progress * 100f;
@@ -249,8 +246,7 @@ public class SFloader : MonoBehaviour
 			downloadStarted = 0f;
 			yield break;
 		}
-		byte[] bytes = www.bytes;
-		File.WriteAllBytes(Application.persistentDataPath + "/SF_Loader.zip", bytes);
+		File.WriteAllBytes(Application.persistentDataPath + "/SF_Loader.zip", www.bytes);
 		loaderUpdating = false;
 		downloadStarted = 0f;
 		loaderDownloaded = true;
@@ -260,13 +256,12 @@ public class SFloader : MonoBehaviour
 		WriteNewInstalledLoaderVersion();
 	}
 
-	private IEnumerator GetDownloadFunc(WWW w)
+	private IEnumerator GetDownloadFunc(WWW www)
 	{
 		if (downloadStarted == 0f)
 		{
 			downloadStarted = Time.time;
 		}
-		WWW www = w;
 		while (!www.isDone)
 		{
 			myProgress = www.progress * 100f;
@@ -279,8 +274,7 @@ public class SFloader : MonoBehaviour
 			downloadStarted = 0f;
 			yield break;
 		}
-		byte[] bytes = www.bytes;
-		File.WriteAllBytes(Application.persistentDataPath + "/SF_" + availableVersion + ".zip", bytes);
+		File.WriteAllBytes(Application.persistentDataPath + "/SF_" + availableVersion + ".zip", www.bytes);
 		downloadStarted = 0f;
 		downloaded = true;
 		myProgress = 100f;
@@ -298,16 +292,16 @@ public class SFloader : MonoBehaviour
 		availableVersion = w.text;
 	}
 
-	private IEnumerator GetLoaderVersionFunc(WWW w3)
+	private IEnumerator GetLoaderVersionFunc(WWW w)
 	{
-		yield return w3;
-		if (!string.IsNullOrEmpty(w3.error))
+		yield return w;
+		if (!string.IsNullOrEmpty(w.error))
 		{
-			versionError = w3.error;
+			versionError = w.error;
 			yield break;
 		}
 		myProgress = 100f;
-		availableLoaderVersion = w3.text;
+		availableLoaderVersion = w.text;
 	}
 
 	private void Patch()
@@ -330,9 +324,9 @@ public class SFloader : MonoBehaviour
 		WriteNewAvailableLoaderVersion();
 		WriteNewInstalledLoaderVersion();
 		WriteNewPlayBatch();
-		WWW ww = new WWW("http://www.updates.example/stellarfactions/7za.exe");
+		WWW zipperRequest = new WWW("http://www.updates.example/stellarfactions/7za.exe");
 		currentFilename = "7zip (command line version)";
-		StartCoroutine(GetZipperFunc(ww));
+		StartCoroutine(GetZipperFunc(zipperRequest));
 	}
 
 	private void ReadInstalledVersion()
