@@ -153,9 +153,9 @@ public class SFloader : MonoBehaviour
 			AudioSource.PlayClipAtPoint(startSound, Camera.main.transform.position, 0.1f);
 			Application.OpenURL("http://www.community.example");
 		}
-		float num = float.Parse(availableLoaderVersion, System.Globalization.CultureInfo.InvariantCulture);
-		float num2 = float.Parse(installedLoaderVersion, System.Globalization.CultureInfo.InvariantCulture);
-		if (num > num2)
+		float availableLoader = float.Parse(availableLoaderVersion, System.Globalization.CultureInfo.InvariantCulture);
+		float installedLoader = float.Parse(installedLoaderVersion, System.Globalization.CultureInfo.InvariantCulture);
+		if (availableLoader > installedLoader)
 		{
 			newLoader = true;
 			installedLoaderVersion = availableLoaderVersion;
@@ -168,9 +168,9 @@ public class SFloader : MonoBehaviour
 		}
 		if (!loaderUpdating && !loaderDownloaded)
 		{
-			float num3 = float.Parse(availableVersion, System.Globalization.CultureInfo.InvariantCulture);
-			float num4 = float.Parse(installedVersion, System.Globalization.CultureInfo.InvariantCulture);
-			if (num3 > num4)
+			float available = float.Parse(availableVersion, System.Globalization.CultureInfo.InvariantCulture);
+			float installed = float.Parse(installedVersion, System.Globalization.CultureInfo.InvariantCulture);
+			if (available > installed)
 			{
 				GUI.skin.label.fontSize = 26;
 				GUI.skin.label.wordWrap = false;
