@@ -9,7 +9,7 @@ public class SFloader : MonoBehaviour
 {
 	private bool register;
 	private int myTimer;
-	private float cn;
+	private float announcementFade;
 	public AudioClip startSound;
 	public AudioClip blip;
 	private float myProgress;
@@ -98,7 +98,7 @@ public class SFloader : MonoBehaviour
 		myTimer++;
 		if (myTimer < 3000)
 		{
-			cn = (float)(1.0 - (double)myTimer * 0.00035);
+			announcementFade = (float)(1.0 - myTimer * 0.00035);
 		}
 		if ((patched && mySuccess) || loaderDownloaded)
 		{
@@ -135,16 +135,16 @@ public class SFloader : MonoBehaviour
 			GUILayout.Label("D/L Progress: " + currentFilename + " ~ " + Mathf.FloorToInt(myProgress) + "% completed. Elapsed Download Time " + elapsedHours + ":" + elapsedMinutes + ":" + elapsedSeconds, GUILayout.Width(Screen.width));
 			if (remainingTime > 0f)
 			{
-				GUILayout.Label("About " + remainingHours + ":" + remainingMinutes + ":" + remainingSeconds + " remaining.", largeTextStyle, new GUILayoutOption[0]);
+				GUILayout.Label("About " + remainingHours + ":" + remainingMinutes + ":" + remainingSeconds + " remaining.", largeTextStyle);
 			}
 		}
 		string progressBar = "^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^^";
-		GUI.Label(new Rect(1f, -3f, (float)Screen.width * 0.01f * myProgress, 10f), progressBar, progressBarStyle);
-		if (cn >= 0f)
+		GUI.Label(new Rect(1f, -3f, Screen.width * 0.01f * myProgress, 10f), progressBar, progressBarStyle);
+		if (announcementFade >= 0f)
 		{
-			GUI.contentColor = new Color(cn, cn, cn, cn);
+			GUI.contentColor = new Color(announcementFade, announcementFade, announcementFade, announcementFade);
 			largeTextStyle.fontStyle = FontStyle.Bold;
-			GUI.Label(new Rect(0f, (float)Screen.height * 0.43f, Screen.width, 150f), "Pre-alpha 2 is live. Your participation is appreciated!", largeTextStyle);
+			GUI.Label(new Rect(0f, Screen.height * 0.43f, Screen.width, 150f), "Pre-alpha 2 is live. Your participation is appreciated!", largeTextStyle);
 			largeTextStyle.fontStyle = FontStyle.Normal;
 		}
 		GUI.contentColor = Color.red;
