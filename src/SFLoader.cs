@@ -546,8 +546,8 @@ public class SFloader : MonoBehaviour
 		DirectoryInfo[] directories = source.GetDirectories();
 		foreach (DirectoryInfo directoryInfo in directories)
 		{
-			DirectoryInfo target2 = target.CreateSubdirectory(directoryInfo.Name);
-			CopyAll(directoryInfo, target2);
+			DirectoryInfo targetSubdirectory = target.CreateSubdirectory(directoryInfo.Name);
+			CopyAll(directoryInfo, targetSubdirectory);
 		}
 	}
 
@@ -599,13 +599,13 @@ public class SFloader : MonoBehaviour
 
 	public string Md5Sum(string input)
 	{
-		MD5 mD = MD5.Create();
+		MD5 md5 = MD5.Create();
 		byte[] bytes = Encoding.ASCII.GetBytes(input);
-		byte[] array = mD.ComputeHash(bytes);
+		byte[] hash = md5.ComputeHash(bytes);
 		StringBuilder stringBuilder = new StringBuilder();
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < hash.Length; i++)
 		{
-			stringBuilder.Append(array[i].ToString("X2"));
+			stringBuilder.Append(hash[i].ToString("X2"));
 		}
 		return stringBuilder.ToString();
 	}
